@@ -174,8 +174,8 @@ namespace LD46
         {
             if (OnPlayerFire != null)
             {
-                // Always the maximum strength, whatever the aiming indicator shows.
-                float fireStrength = maxShootStrength;
+                // The indicator's length sets the strength between the minimum and the maximum.
+                float fireStrength = Mathf.Lerp(minShootStrength, maxShootStrength, strength.GetStrength());
                 OnPlayerFire(shootPosition.position, fireStrength);
             }
         }

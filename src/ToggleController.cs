@@ -7,7 +7,7 @@ namespace LD46
 	/// </summary>
 	public enum ToggleButtonType
 	{
-		Timer,
+		Hold,
 		Switch
 	}
 
