@@ -69,9 +69,10 @@ namespace LD46.Example
 		static GameObject LevelTwo(Projectile projectile)
 		{
 			LevelController level = Level("Level 02", projectile, -4f);
-			level.walls = Box("Left floor", level.transform, -5.5f, -4.5f, 7f, 1f);
-			Box("Right floor", level.transform, 5.5f, -4.5f, 7f, 1f);
-			Box("Pit", level.transform, 0f, -8.5f, 4f, 1f);
+			// Deep floors and a wide ground under them, so the pit has walls and a fall lands on its bottom.
+			level.walls = Box("Left floor", level.transform, -5.5f, -6f, 7f, 4f);
+			Box("Right floor", level.transform, 5.5f, -6f, 7f, 4f);
+			Box("Ground", level.transform, 0f, -10f, 18f, 4f);
 			level.redButtons = new[]
 			{
 				Button(level.transform, ToggleType.Red, ToggleButtonType.Hold, 1.2f, -2.5f),
