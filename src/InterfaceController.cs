@@ -1,3 +1,4 @@
+using System.Globalization;
 using DG.Tweening;
 using TMPro;
 using UnityEngine;
@@ -32,9 +33,9 @@ namespace LD46
 
 		public void SetTime(float elapsed)
 		{
-			// Splits the float's default string at '.', e.g. 5.25 gives "05" and "250", and 7
+			// Splits the float's invariant string at '.', e.g. 5.25 gives "05" and "250", and 7
 			// gives "07" and "000".
-			string[] split = elapsed.ToString().Split('.');
+			string[] split = elapsed.ToString(CultureInfo.InvariantCulture).Split('.');
 			string secondsString = split[0];
 			while (secondsString.Length < 2) secondsString = "0" + secondsString;
 
@@ -72,7 +73,7 @@ namespace LD46
 			whiteout.gameObject.SetActive(false);
 		}
 
-		void SwapScreen(CanvasGroup screen)
+		void SwapScreen(CanvasGroup screen, TweenCallback onShown = null)
 		{
 			// The whiteout is deactivated after each fade-out, so it must be reactivated before it
 			// can cover the screen.
@@ -82,7 +83,7 @@ namespace LD46
 				// Screens swap only once the whiteout is fully opaque, so the change is never
 				// seen.
 				EnableScreen(screen);
-				whiteout.DOFade(0f, .5f).SetEase(Ease.OutQuad).OnComplete(DisableWhiteout);
+				whiteout.DOFade(0f, .5f).SetEase(Ease.OutQuad).OnComplete(() => { if (onShown != null) onShown(); DisableWhiteout(); });
 			});
 		}
 		void EnableScreen(CanvasGroup screen)
@@ -101,6 +102,7 @@ namespace LD46
 
 		public void ChallengeStart()
 		{
+			newRecord.gameObject.SetActive(false);
 			TrialSelect(0);
 		}
 
@@ -111,10 +113,8 @@ namespace LD46
 
 		public void StartLevel()
 		{
-			SwapScreen(gameScreen);
-			// Starts a second fade on the same CanvasGroup right after SwapScreen starts its own,
-			// and LevelCanStart fires when this one completes.
-			whiteout.DOFade(0f, .5f).SetEase(Ease.OutQuad).OnComplete(() => { LevelCanStart(0); DisableWhiteout(); });
+			// LevelCanStart fires once the swap's fade-out completes.
+			SwapScreen(gameScreen, () => LevelCanStart(0));
 		}
 		public void ShowLevels(float delay = 0f)
 		{

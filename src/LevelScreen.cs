@@ -1,3 +1,4 @@
+using System.Globalization;
 using TMPro;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ namespace LD46
 		/// </summary>
 		public static string GetTimeString(float time)
 		{
-			string[] split = time.ToString().Split('.');
+			string[] split = time.ToString(CultureInfo.InvariantCulture).Split('.');
 			string secondsString = split[0];
 			while (secondsString.Length < 2) secondsString = "0" + secondsString;
 

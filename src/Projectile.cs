@@ -46,7 +46,7 @@ namespace LD46
             rb.angularVelocity = Vector3.zero;
             rb.MovePosition(pos);
             transform.rotation = Quaternion.identity;
-            transform.localPosition = pos;
+            transform.position = pos;
             // Clears the trail so it isn't drawn from the previous spot.
             trail.Clear();
         }

@@ -78,6 +78,8 @@ namespace LD46
         
         void HandleTimerComplete()
         {
+            // A timer left running from an earlier aim is ignored once slow motion has stopped.
+            if (!active) return;
             StopSlowMo();
             if (Timeout != null) Timeout();
         }

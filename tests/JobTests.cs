@@ -38,7 +38,7 @@ namespace LD46.Tests
 			Assert.Equal("000", game.scene.ui.millis.text);
 			game.Do("wait 1.4");
 			Assert.True(game.Level.player.playing);
-			Assert.InRange(float.Parse(game.scene.ui.secs.text + "." + game.scene.ui.millis.text), 0.9f, 1.3f);
+			Assert.InRange(float.Parse(game.scene.ui.secs.text + "." + game.scene.ui.millis.text), 0.8f, 1f);
 		}
 
 		[Fact]
@@ -89,15 +89,22 @@ namespace LD46.Tests
 		{
 			Game game = new Game();
 			game.Play("01");
-			Material indicator = game.Level.player.GetComponent<SlowMoController>().slowMoIndicator.material;
+			SlowMoController slowMo = game.Level.player.GetComponent<SlowMoController>();
+			Material indicator = slowMo.slowMoIndicator.material;
 			game.Do("key Space down", "wait 2");
 			Assert.Equal(0.1f, Time.timeScale, 2);
 			Assert.InRange(indicator.GetFloat("_Ratio"), 0.55f, 0.65f);
 			game.Do("wait 3.5");
-			Assert.False(game.Level.player.GetComponent<SlowMoController>().IsActive());
+			Assert.False(slowMo.IsActive());
 			Assert.True(Time.timeScale > 0.9f);
 			game.Do("key Space up", "wait 2");
 			Assert.Equal(1f, indicator.GetFloat("_Ratio"));
+
+			// A short aim ends with its release: its budget timer raises no timeout later.
+			int timeouts = 0;
+			slowMo.Timeout += () => timeouts++;
+			game.Do("key Space down", "wait 1", "key Space up", "wait 5");
+			Assert.Equal(0, timeouts);
 		}
 
 		[Fact]

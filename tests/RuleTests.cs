@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,17 @@ namespace LD46.Tests
 			ui.SetTime(7f);
 			Assert.Equal("07 000", ui.secs.text + " " + ui.millis.text);
 			Assert.Equal("12.345", LevelScreen.GetTimeString(12.3456f));
+
+			// A culture that writes a decimal comma shows the same.
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				ui.SetTime(5.25f);
+				Assert.Equal("05 250", ui.secs.text + " " + ui.millis.text);
+				Assert.Equal("12.345", LevelScreen.GetTimeString(12.3456f));
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 
 		[Fact]
