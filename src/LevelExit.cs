@@ -4,8 +4,8 @@ namespace LD46
 {
     public class LevelExit : MonoBehaviour
     {
-        public delegate void LevelxitEvent(PlayerController player);
-        public LevelxitEvent PlayerEntered;
+        public delegate void LevelExitEvent(PlayerController player);
+        public LevelExitEvent PlayerEntered;
         TriggerHelper _th;
         /// <summary>
         /// Looked up lazily so OnDestroy still finds the trigger even if Start never ran.
