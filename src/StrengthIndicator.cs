@@ -26,7 +26,7 @@ namespace LD46
             Vector3 scale = new Vector3(1, quadLength, 1);
             transform.localScale = scale;
 
-            float ang = 57.29578f * Mathf.Atan2(diff.y, diff.x) + 90;
+            float ang = Mathf.Rad2Deg * Mathf.Atan2(diff.y, diff.x) + 90;
             transform.rotation = Quaternion.Euler(0f, 0f, ang);
         }
 
