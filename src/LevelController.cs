@@ -3,13 +3,13 @@ using UnityEngine.SceneManagement;
 
 namespace LD46
 {
+    /// <summary>
+    /// Owns one level: routes coloured buttons to platforms of the same colour and reports
+    /// readiness and completion.
+    /// </summary>
     [RequireComponent(typeof(ProjectileManager))]
     public class LevelController : MonoBehaviour
     {
-        /// <summary>
-        /// Owns one level: routes coloured buttons to platforms of the same colour and reports
-        /// readiness and completion.
-        /// </summary>
         public delegate void LevelControllerEvent();
         public LevelControllerEvent LevelReady;
         public LevelControllerEvent LevelComplete;
